@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using System;
 [Serializable]
 public class DataInfo{
@@ -71,6 +70,8 @@ public class VGLib : MonoBehaviour
 
         PlatformDependent();
         StartCoroutine(GetFullScreen());
+        StartCoroutine(GetMoreApp());
+        StartCoroutine(GetRateUrl());
 		
 
 		GoogleMobileAd.Init();
@@ -127,7 +128,6 @@ public class VGLib : MonoBehaviour
                 finishLoadedAds+=1;
             }
         }else{
-			finishLoadedAds++;
             finishLoadedAds+=1;
         }
     }
@@ -192,6 +192,12 @@ public class VGLib : MonoBehaviour
         {
             Parse parse = new Parse();
             this.MoreApp = parse.GetMoreApp(www.text);
+            foreach (MoreVo moreVo in MoreApp)
+            {
+                SmartMoreApp app = new SmartMoreApp { moreVo = moreVo };
+                smartMoreApps.Add(app);
+                StartCoroutine(IELoadImageAndAddToList(moreVo.thumbnailUrl, app.icon));
+            }
         }
     }
 
@@ -225,7 +231,7 @@ public class VGLib : MonoBehaviour
 		}
 	}
     void GoogleMobileAd_OnInterstitialOpened(){
-        Music.music.audiosource.Play();
+        Music.music.audiosource.Pause();
 	}
     public void RequestBanner() {
 		banner = GoogleMobileAd.CreateAdBanner(TextAnchor.LowerCenter, GADBannerSize.SMART_BANNER);

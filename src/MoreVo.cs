@@ -1,0 +1,4 @@
+public class MoreVo
+{
+	public string thumbnailUrl{get;set;}
+}
