@@ -34,7 +34,8 @@ namespace UnityEngine
 		static void Call(Component c, string methodName, object value)
 		{
 			MethodInfo method = c.GetType().GetMethod(methodName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-			method?.Invoke(c, method.GetParameters().Length == 0 ? null : new[] { value });
+			try { method?.Invoke(c, method.GetParameters().Length == 0 ? null : new[] { value }); }
+			catch (Exception e) { Debug.Log(e.InnerException ?? e); } // logged, as the engine does
 		}
 	}
 
