@@ -134,11 +134,11 @@ public class VGLib : MonoBehaviour
     IEnumerator IELoadImageFullScreen(string URL)
     {
 
-		// Keeps the URL only when its last dot is four characters from the end, like "x/pic.png"
-		// (length 9, dot at 5). A five-letter extension such as ".jpeg" is dropped.
+		// Loads the image only when its last dot is four characters from the end, like "x/pic.png"
+		// (length 9, dot at 5). A five-letter extension such as ".jpeg" is counted and not loaded.
 		if(URL.LastIndexOf(".") != URL.Length-4){
-			URL = null;
-
+			finishLoadedAds++;
+			yield break;
 		}
         WWW imgurl = new WWW(URL);
         yield return imgurl;
@@ -154,12 +154,13 @@ public class VGLib : MonoBehaviour
         else
         {
             Debug.Log(imgurl.error);
+            imgurl.Dispose();
         }
     }
 	IEnumerator IELoadImageAndAddToList(string URL, Texture2D destination){
 		if(URL.LastIndexOf(".") != URL.Length-4){
-			URL = null;
-
+			finishLoadedAds+=1;
+			yield break;
 		}
 		WWW imgurl = new WWW (URL);
 		yield return imgurl;
@@ -172,6 +173,7 @@ public class VGLib : MonoBehaviour
 		else
 		{
 			Debug.Log(imgurl.error);
+			imgurl.Dispose();
 			finishLoadedAds+=1;
 		}
 	}

@@ -95,6 +95,7 @@ namespace UnityEngine
 		public WWW(string url, WWWForm form = null)
 		{
 			Debug.Log("WWW " + url + " " + form);
+			ArgumentNullException.ThrowIfNull(url);
 			string root = Environment.GetEnvironmentVariable("WWW_ROOT");
 			if (root != null && Uri.TryCreate(url, UriKind.Absolute, out Uri uri) && File.Exists(root + uri.AbsolutePath))
 				text = Encoding.UTF8.GetString(bytes = File.ReadAllBytes(root + uri.AbsolutePath));

@@ -131,6 +131,10 @@ public class VGLibTests
 		Assert.Equal((64, 96), (lib.smartMoreApps[0].icon.height, lib.smartMoreApps[1].icon.width));
 		Assert.Equal(5, lib.finishLoadedAds); // 2 for the full-screen ad, 1 for the list, 1 for each icon
 		Assert.Empty(Start(Root()).smartMoreApps);
+		string root = Root();
+		File.WriteAllText(root + "/product/index.php/global_advertise/get_more_app", "[{\"thumbnailUrl\": \"http://host/ads/full.jpeg\"}, {\"thumbnailUrl\": \"http://host/ads/full.png\"}]");
+		lib = Start(root);
+		Assert.Equal((1, 480, 5), (lib.smartMoreApps[0].icon.width, lib.smartMoreApps[1].icon.height, lib.finishLoadedAds));
 	}
 
 	[Fact]
