@@ -41,7 +41,7 @@ public class VGAdsController : MonoBehaviour {
 		// Back on the home screen closes an open panel first, and quits only when it is already
 		// closed.
 		if(Input.GetKeyDown(KeyCode.Escape)){
-				if (SceneManager.GetActiveScene ().name.Equals ("HomeScene")) {
+				if (SceneManager.GetActiveScene ().name.Equals (HOME_SCENE)) {
 					if (SmartMoreApp.activeSelf) {
 						HideSmartMoreApps ();
 					} else {
