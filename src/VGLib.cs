@@ -39,7 +39,7 @@ public class VGLib : MonoBehaviour
 
 
 	#region Field
-    private     const string urlFreeScreen  = "http://fenrodex.com/product/index.php/global_advertise/get_android_ad";
+    private     const string urlFullScreen  = "http://fenrodex.com/product/index.php/global_advertise/get_android_ad";
     private     const string urlMoreApp     = "http://fenrodex.com/product/index.php/global_advertise/get_more_app";
     private     const string urlRate        = "http://fenrodex.com/product/index.php/global_advertise/get_vote_url";
     private     const string urlGetFreeCoin    = "http://fenrodex.com/product/index.php/coins/get_free_coins";
@@ -108,7 +108,7 @@ public class VGLib : MonoBehaviour
     {
         WWWForm form = new WWWForm();
         form.AddField("appId", appId);
-        WWW www = new WWW(urlFreeScreen, form);
+        WWW www = new WWW(urlFullScreen, form);
         yield return www;
 		// The success path that finds an image adds one here and one when the image download
 		// finishes; without an image it adds the second here, so both reach two.
