@@ -320,12 +320,7 @@ public class VGLib : MonoBehaviour
     {
         // True only for carrier data or a local network; this reports the route type, not whether
         // a server answers.
-        bool isConnected = false;
-        if (Application.internetReachability == NetworkReachability.ReachableViaCarrierDataNetwork
-            || Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork)
-        {
-            isConnected = true;
-        }
-        return isConnected;
+        return Application.internetReachability == NetworkReachability.ReachableViaCarrierDataNetwork
+            || Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork;
     }
 }
